@@ -6,7 +6,6 @@ using UnityEngine.SceneManagement;
 
 namespace Example
 {
-    // Does the part of BepInEx and the game.
     public static class Program
     {
         public static void Main()

@@ -84,7 +84,11 @@ namespace BazaarShareToggle
 
         private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
-            Apply(scene.name);
+            // An additive load leaves the active scene as it is.
+            if (mode == LoadSceneMode.Single)
+            {
+                Apply(scene.name);
+            }
         }
 
         private void OnActiveSceneChanged(Scene from, Scene to)

@@ -1,4 +1,4 @@
-// Stand-in for BepInEx 5, the plugin host: only what BazaarShareToggle calls.
+// Stand-in for BepInEx 5: only what BazaarShareToggle calls.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -5,7 +5,8 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single
+        Single,
+        Additive
     }
 
     public struct Scene
@@ -15,7 +16,6 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        // Fields, not events, so a new session can drop earlier listeners.
         public static Action<Scene, LoadSceneMode> sceneLoaded;
         public static Action<Scene, Scene> activeSceneChanged;
 

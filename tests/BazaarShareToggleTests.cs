@@ -25,6 +25,7 @@ namespace Tests
         {
             Boot();
             SceneManager.LoadScene("Bazaar");
+            SceneManager.sceneLoaded(new Scene { name = "ui" }, LoadSceneMode.Additive);
             Assert.False(Enabled());
             SceneManager.LoadScene("stage2");
             Assert.True(Enabled());
